@@ -164,7 +164,7 @@ public class GameController : MonoBehaviour {
 			exitOn = true;
 			ShowOverScreen ("ExitScreen");
 		}
-		if (isGameRunning ()) {
+		if (!isGameRunning ()) {
 			return;
 		}
 		if (Input.GetKeyDown (KeyCode.W) || Input.GetKeyDown (KeyCode.UpArrow)) {
@@ -266,7 +266,7 @@ public class GameController : MonoBehaviour {
 		ShowScreen ("LevelSelectScreen");
 		currentLevelSelectPage = Mathf.CeilToInt (currentLevel / 6f) - 1;
 		UpdateLevelSelectButtons ();
-		for (int i = 0; i < levelSelectPages.childCount - 1; i++) {
+		for (int i = 0; i < levelSelectPages.childCount; i++) {
 			if (i < currentLevelSelectPage) {
 				levelSelectPages.GetChild(i).GetComponent<RectTransform>().anchoredPosition = new Vector2(-1170, 0);
 				continue;

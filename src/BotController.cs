@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class BotCar : MonoBehaviour {
+public class BotController : MonoBehaviour {
 
 	[SerializeField]
 	private Rigidbody2D wFL_Rigidbody2D;
@@ -33,11 +33,11 @@ public class BotCar : MonoBehaviour {
 	private AudioClip alarmSound;
 
 	[SerializeField]
-	private bool isStatic;
+	public bool isStatic;
 	[SerializeField]
-	private bool hasSenzor;
+	public bool hasSenzor;
 	[SerializeField]
-	private bool followsWaypoints;
+	public bool followsWaypoints;
 
 
 	private float engineSpeed;
@@ -58,9 +58,9 @@ public class BotCar : MonoBehaviour {
 	[SerializeField]
 	private float alarmDuration = 5f;
 	[SerializeField]
-	private float engineSpeedMax = 10f;
+	public float engineSpeedMax = 10f;
 	[SerializeField]
-	private float steeringAngleMax = 45f;
+	public float steeringAngleMax = 45f;
 
 	// Use this for initialization
 	void Start () 
