@@ -36,12 +36,12 @@ namespace UnityEngine
 			Application.targetFrameRate = -1;
 		}
 
-		/// <summary>Sends a message (Awake, Update, OnTriggerEnter2D...) to each script on the object that has it.</summary>
+		/// <summary>Sends a message (OnTriggerEnter2D, OnCollisionEnter2D...) to each enabled script on the object that has it.</summary>
 		public static void Send(GameObject go, string message, params object[] args)
 		{
 			foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToList())
 			{
-				if (b.enabledState || message == "Awake" || message == "OnDestroy") Call(b, message, args);
+				if (b.enabledState) Call(b, message, args);
 			}
 		}
 

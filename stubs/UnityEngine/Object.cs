@@ -14,7 +14,6 @@ namespace UnityEngine
 	{
 		private string objectName;
 		[NonSerialized] internal bool destroyed;
-		[NonSerialized] internal float destroyAt = -1;
 
 		public virtual string name { get => objectName; set => objectName = value; }
 
@@ -41,8 +40,7 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj, float t = 0)
 		{
-			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-			if (go && go.destroyAt < 0) go.destroyAt = Time.time + t;
+			if (obj is GameObject go && go && go.destroyAt < 0) go.destroyAt = Time.time + t;
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -61,6 +59,7 @@ namespace UnityEngine
 		public int layer;
 		[NonSerialized] internal readonly List<Component> components = new List<Component>();
 		[NonSerialized] internal SceneData scene;
+		internal float destroyAt = -1;
 		private bool active = true;
 
 		public GameObject(string name, params Type[] components)
