@@ -243,8 +243,7 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public string lastTrigger { get; private set; }
-		public void SetTrigger(string name) => lastTrigger = name;
+		public void SetTrigger(string name) { }
 	}
 
 	public class Camera : Behaviour
