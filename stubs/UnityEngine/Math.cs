@@ -93,7 +93,7 @@ namespace UnityEngine
 		private static float Wrap(float radians)
 		{
 			float d = radians * Mathf.Rad2Deg % 360;
-			if (d < 0) d += 360;
+			if (d <= 0) d += 360;
 			return d > 359.9999f ? 0 : d;
 		}
 	}
