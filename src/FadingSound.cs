@@ -32,9 +32,9 @@ public class FadingSound : MonoBehaviour {
 				if (audioSource.volume < audioVolume)
 				{
 					float newValue = audioSource.volume + fadeDuration * Time.deltaTime;
-					if (newValue >= 1)
+					if (newValue >= audioVolume)
 					{
-						newValue = 1;
+						newValue = audioVolume;
 						fadeState = FadeState.None;
 					}
 					audioSource.volume = newValue;

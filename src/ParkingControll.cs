@@ -18,7 +18,7 @@ public class ParkingControll : MonoBehaviour {
 		parkingPositionNormalized = parkingSpace.position.normalized;
 		dotProdRot = Vector3.Dot (playerRotation, parkingRotation) * 100;
 		dotProdPos = Vector3.Dot (playerPositionNormalized, parkingPositionNormalized) * 100;
-		if (dotProdRot > 99f && dotProdPos > 99.98) {
+		if (dotProdRot > 99f && dotProdPos > 99.98 && Vector3.Distance (transform.position, parkingSpace.position) < 0.2f) {
 			parkingSpace.gameObject.SetActive (false);
 		}
 	}

@@ -394,6 +394,8 @@ public class OutsideJobTests : GameTest
 	{
 		Do("wait 4", "click PlayMoreButton");
 		Assert.Contains("OpenURL market://search?q=pub:GarvaZo", output.ToString());
+		VB_Controller.instance.OpenPlayFullGameLink();
+		Assert.Contains("OpenURL http://www.GarvaZo.com/games/parking.html?utm_source=&utm_medium=game", output.ToString());
 	}
 
 	[Fact]
@@ -420,6 +422,8 @@ public class OutsideJobTests : GameTest
 		Assert.Equal(480, wheel.GetSteeringWheel());
 		Do("release Wheel 201 60", "wait 1");
 		Assert.Equal(480 - 31 * 10, wheel.GetSteeringWheel(), 0);
+		Do("move ParkingCheck 10 -4");
+		Assert.True(Shown("ParkingCheckSpace"));
 		Do("move ParkingCheck 5 -2");
 		Assert.False(Shown("ParkingCheckSpace"));
 		float before = Find("Rotator").transform.localEulerAngles.y;

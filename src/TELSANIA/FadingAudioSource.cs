@@ -16,7 +16,7 @@ namespace TELSANIA
             None = 0,
             ///<summary>the audio source will fade out to no sound and then stop </summary>
             FadingOut = 1,
-            ///<summary>the audio source will fade in from no sound to full volume </summary>
+            ///<summary>the audio source will fade in from no sound to its playlist volume </summary>
             FadingIn = 2
         }
 
@@ -131,10 +131,10 @@ namespace TELSANIA
                         if (audioSources[i].volume < playListVolume[i])
                         {
                             float volume = audioSources[i].volume + FadeInSpeed * Time.deltaTime;
-                            //end fading in if the audio is at full volume
-                            if (volume >= 1)
+                            //end fading in if the audio is at its playlist volume
+                            if (volume >= playListVolume[i])
                             {
-                                volume = 1;
+                                volume = playListVolume[i];
                                 fadeStates[i] = FadeState.None;
                             }
                             audioSources[i].volume = volume;

@@ -407,7 +407,7 @@ namespace TELSANIA
                 {
                     // sprite about texture
                     Texture2D texture = www.texture;
-                    Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(texture.width / 2, texture.height / 2), 100f);
+                    Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
                     
                     switch (type)
                     {
@@ -493,7 +493,7 @@ namespace TELSANIA
         {
             if (isOnMobile) // ads on mobile
             {
-                if (adsImageBigMobile != null && adsImageBigMobile.sprites != null && adsImageBigMobile.delay > 0 && Time.time > adsImageBigMobile.time)
+                if (adsImageBigMobile != null && adsImageBigMobile.sprites != null && adsImageBigMobile.sprites.Length > 0 && adsImageBigMobile.delay > 0 && Time.time > adsImageBigMobile.time)
                 {
                     adsImageBigMobile.current ++;
 
@@ -511,7 +511,7 @@ namespace TELSANIA
                     }
                 }
 
-                if (adsImageSmallMobile != null && adsImageSmallMobile.sprites != null && Time.time > adsImageSmallMobile.time)
+                if (adsImageSmallMobile != null && adsImageSmallMobile.sprites != null && adsImageSmallMobile.sprites.Length > 0 && Time.time > adsImageSmallMobile.time)
                 {
                     adsImageSmallMobile.current ++;
 
@@ -548,7 +548,7 @@ namespace TELSANIA
                 {
                     for (int i = 0; i < adsImageWeb.time.Length; i ++)
                     {
-                        if (Time.time > adsImageWeb.time[i])
+                        if (adsImageWeb.sprites[i].Length > 0 && Time.time > adsImageWeb.time[i])
                         {
                             adsImageWeb.current[i] ++;
 
@@ -640,8 +640,8 @@ namespace TELSANIA
 
         public static string GetDomainTrim()
         {
-            Uri myUri = new Uri(VB_Controller.GetDomain());
-            return myUri.Host;
+            Uri myUri;
+            return Uri.TryCreate(VB_Controller.GetDomain(), UriKind.Absolute, out myUri) ? myUri.Host : string.Empty;
         }
 
         public static string GetURL()
