@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One short test a job of JOBS.md, through the example host.</summary>
+/// <summary>One short test a job, through the example host.</summary>
 public class JobTests : GameTest
 {
 	private static readonly string[] Screens = { "TitleScreen", "InstructionScreen", "CarSelectScreen", "LevelSelectScreen", "GameScreen", "PauseScreen", "TouchControllInterface", "WinScreen", "LostScreen", "CongratulationScreen", "ExitScreen" };
@@ -13,7 +13,7 @@ public class JobTests : GameTest
 	private static string[] ShownScreens() => Screens.Where(Shown).ToArray();
 
 	[Fact]
-	public void J01_StartShowsPreloaderThenTitle()
+	public void StartShowsPreloaderThenTitle()
 	{
 		Assert.Equal("1.0", Find("PreloaderCanvas/Version").GetComponent<Text>().text);
 		Assert.True(Find("PreloaderCanvas/LogoGarvaZo").GetComponent<Image>().enabled);
@@ -31,7 +31,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J02_MenusLeadOnAndBack()
+	public void MenusLeadOnAndBack()
 	{
 		Do("wait 4", "click PlayTitle");
 		Assert.Equal(new[] { "InstructionScreen" }, ShownScreens());
@@ -48,7 +48,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J03_LevelSelectShowsLocksAndPages()
+	public void LevelSelectShowsLocksAndPages()
 	{
 		Do("wait 4", "click PlayTitle", "click PlayInstructions", "click PlayGarage");
 		Assert.Equal("7", Find("Level7Button/Number").GetComponent<Text>().text);
@@ -68,7 +68,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J04_CarSelectShowsLockedCars()
+	public void CarSelectShowsLockedCars()
 	{
 		Do("wait 4", "click PlayTitle", "click PlayInstructions");
 		Assert.Equal("Available from level 5", Find("Car3/Available").GetComponent<Text>().text);
@@ -82,7 +82,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J05_LevelLoadsWithCarAndBots()
+	public void LevelLoadsWithCarAndBots()
 	{
 		Do("wait 4", "click PlayTitle", "click PlayInstructions", "click PlayGarage", "click PlayLevelSelectScreen", "wait 0.3");
 		Assert.True(Find("LoadingScreen/LoadingBackground").GetComponent<Image>().canvasRenderer.GetAlpha() > 0);
@@ -106,7 +106,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J06_KeysDriveTheCar()
+	public void KeysDriveTheCar()
 	{
 		PlayLevel();
 		Rigidbody2D wheelFL = Find("WheelFL").GetComponent<Rigidbody2D>();
@@ -129,7 +129,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J06_TouchButtonsAndWheelDriveTheCar()
+	public void TouchButtonsAndWheelDriveTheCar()
 	{
 		PlayLevel();
 		Do("press Acceleration", "wait 0.5");
@@ -141,7 +141,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J07_CameraFollowsAndZooms()
+	public void CameraFollowsAndZooms()
 	{
 		PlayLevel();
 		Camera camera = Find("Main Camera").GetComponent<Camera>();
@@ -159,7 +159,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J08_ParkingEachBayThenFinishPassesTheLevel()
+	public void ParkingEachBayThenFinishPassesTheLevel()
 	{
 		PlayLevel();
 		Vector3 bay = Find("Parking1").transform.position;
@@ -175,7 +175,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J09_CrashCostsLifeAndEndsAtZero()
+	public void CrashCostsLifeAndEndsAtZero()
 	{
 		PlayLevel();
 		Do("collide Player Crash 3");
@@ -192,7 +192,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J10_BotsDriveStopAtTheSensorAndWrap()
+	public void BotsDriveStopAtTheSensorAndWrap()
 	{
 		PlayLevel();
 		BotController bot = Bots.Single(b => b.hasSenzor && !b.followsWaypoints);
@@ -213,7 +213,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J10_ParkedBotHitByThePlayerSoundsItsAlarm()
+	public void ParkedBotHitByThePlayerSoundsItsAlarm()
 	{
 		PlayLevel();
 		BotController parked = Bots.First(b => b.isStatic);
@@ -232,7 +232,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J11_PauseRestartAndHome()
+	public void PauseRestartAndHome()
 	{
 		PlayLevel();
 		Do("click PauseButton");
@@ -251,7 +251,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J12_SoundButtonSwitchesTheMixer()
+	public void SoundButtonSwitchesTheMixer()
 	{
 		Do("wait 4", "click SoundButton");
 		Assert.Equal("SoundOff", Host.mixer.current.name);
@@ -264,7 +264,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J13_EscapeAsksToExit()
+	public void EscapeAsksToExit()
 	{
 		bool quit = false;
 		Application.quitting += () => quit = true;
@@ -278,7 +278,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J14_ResultsLeadToTheNextLevelOrTheCongratulation()
+	public void ResultsLeadToTheNextLevelOrTheCongratulation()
 	{
 		PlayLevel();
 		Finish();
@@ -299,7 +299,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J15_ProgressComesBackAfterARestart()
+	public void ProgressComesBackAfterARestart()
 	{
 		PlayLevel();
 		Finish();
@@ -312,7 +312,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void J16_MusicCrossfadesNearTheEndOfATrack()
+	public void MusicCrossfadesNearTheEndOfATrack()
 	{
 		Do("wait 4");
 		AudioSource[] sources = Find("GameController").GetComponents<AudioSource>();
@@ -339,7 +339,7 @@ internal class VectorComparer : System.Collections.Generic.IEqualityComparer<Vec
 public class OutsideJobTests : GameTest
 {
 	[Fact]
-	public void J17_PortalAdsLoadShowOpenAndRotate()
+	public void PortalAdsLoadShowOpenAndRotate()
 	{
 		using (var portal = GamePortal.Portal.Start(PortalPort))
 		{
@@ -362,7 +362,7 @@ public class OutsideJobTests : GameTest
 	}
 
 	[Fact]
-	public void J17_WithoutThePortalTheRequestIsTriedAgainAfter30Seconds()
+	public void WithoutThePortalTheRequestIsTriedAgainAfter30Seconds()
 	{
 		Do("wait 4");
 		Assert.Null(VB_Controller.adsImageBigMobile);
@@ -377,7 +377,7 @@ public class OutsideJobTests : GameTest
 	}
 
 	[Fact]
-	public void J18_BannerLiftsTheMenuAndInterstitialsShowAtResults()
+	public void BannerLiftsTheMenuAndInterstitialsShowAtResults()
 	{
 		Do("wait 4");
 		Assert.Contains("Banner ca-app-pub-3940256099942544/6300978111 shown at the bottom", output.ToString());
@@ -390,7 +390,7 @@ public class OutsideJobTests : GameTest
 	}
 
 	[Fact]
-	public void J19_MoreGamesOpensTheMarket()
+	public void MoreGamesOpensTheMarket()
 	{
 		Do("wait 4", "click PlayMoreButton");
 		Assert.Contains("OpenURL market://search?q=pub:GarvaZo", output.ToString());
@@ -399,7 +399,7 @@ public class OutsideJobTests : GameTest
 	}
 
 	[Fact]
-	public void J20_PlatformPartsFollowTheMobileBuild()
+	public void PlatformPartsFollowTheMobileBuild()
 	{
 		Do("wait 4");
 		Assert.False(Shown("LogoButton"));
@@ -414,7 +414,7 @@ public class OutsideJobTests : GameTest
 	}
 
 	[Fact]
-	public void J21_SingleComponentsDoTheirPart()
+	public void SingleComponentsDoTheirPart()
 	{
 		PlayLevel();
 		SteeringWheel wheel = Find("LevelCanvas/Wheel").GetComponent<SteeringWheel>();
