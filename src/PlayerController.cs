@@ -277,12 +277,12 @@ public class PlayerController : MonoBehaviour
         m_Rigidbody2D.velocity = m_Rigidbody2D.transform.TransformDirection(localVelocity);
     }
 
-    private void KillVelocity(Rigidbody2D m_Rigidbody2D, bool m_break)
+    private void KillVelocity(Rigidbody2D m_Rigidbody2D, bool m_brake)
     {
         Vector3 localVelocity = m_Rigidbody2D.transform.InverseTransformDirection(m_Rigidbody2D.velocity);
         // Braking divides forward speed by 1.05 per physics step, for example 2.0 to about 1.905;
         // about 14 steps halve it. Without braking, forward speed is set to zero at once.
-        localVelocity.y = m_break ? localVelocity.y / 1.05f : 0;
+        localVelocity.y = m_brake ? localVelocity.y / 1.05f : 0;
         m_Rigidbody2D.velocity = m_Rigidbody2D.transform.TransformDirection(localVelocity);
     }
 
@@ -317,16 +317,15 @@ public class PlayerController : MonoBehaviour
             {
                 impactForce = 5.0f;
             }
-            // Holds the remaining life, not the loss. With playerLifeMax 100 and impact 3: 100 -
-            // round(3*50/5) = 70.
-            int lifeLost = GameController.instance.playerLife - Mathf.RoundToInt(impactForce * (GameController.instance.playerLifeMax / 2) / 5.0f);
+            // With playerLifeMax 100 and impact 3: 100 - round(3*50/5) = 70.
+            int lifeLeft = GameController.instance.playerLife - Mathf.RoundToInt(impactForce * (GameController.instance.playerLifeMax / 2) / 5.0f);
             // Life is clamped at zero, and reaching it ends the game.
-            if (lifeLost <= 0)
+            if (lifeLeft <= 0)
             {
-                lifeLost = 0;
+                lifeLeft = 0;
                 GameController.instance.GameOver();
             }
-            GameController.instance.playerLife = lifeLost;
+            GameController.instance.playerLife = lifeLeft;
             GameController.instance.UpdateInterface();
         }
     }
