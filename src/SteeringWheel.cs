@@ -11,7 +11,7 @@ public class SteeringWheel : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 	/// Limit in degrees each way, one and a third turns.
 	/// </summary>
 	private float steeringWheelAngleMax = 480.0f;
-	private float wheelRetrunSpeed = 300.0f;
+	private float wheelReturnSpeed = 300.0f;
 	private bool wheelDragging;
 
 	void Start()
@@ -20,14 +20,14 @@ public class SteeringWheel : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 
 		// World corners come bottom-left, top-left, top-right, bottom-right. A null camera maps
 		// them for an overlay canvas. The result is the wheel's screen-space centre.
-		Vector3[] v = new Vector3[4];
-		steeringWheel.GetWorldCorners(v);
-		for (var i = 0; i < v.Length; i++)
+		Vector3[] corners = new Vector3[4];
+		steeringWheel.GetWorldCorners(corners);
+		for (var i = 0; i < corners.Length; i++)
 		{
-			v[i] = RectTransformUtility.WorldToScreenPoint(null, v[i]);
+			corners[i] = RectTransformUtility.WorldToScreenPoint(null, corners[i]);
 		}
-		var min = v[0];
-		var max = v[2];
+		var min = corners[0];
+		var max = corners[2];
 		var w = max.x - min.x;
 		var h = max.y - min.y;
 		var rect = new Rect(min.x, max.y, w, h);
@@ -44,7 +44,7 @@ public class SteeringWheel : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 		{
 			// Returns at 300 degrees per second after release, snapping to 0 instead of
 			// overshooting. At 60 fps that is 5 degrees a frame.
-			float deltaAngle = wheelRetrunSpeed * Time.deltaTime;
+			float deltaAngle = wheelReturnSpeed * Time.deltaTime;
 			if (Mathf.Abs(deltaAngle) > Mathf.Abs(wheelAngle))
 				wheelAngle = 0f;
 			else if (wheelAngle > 0f)

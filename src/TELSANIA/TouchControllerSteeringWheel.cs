@@ -12,7 +12,7 @@ namespace TELSANIA
         private float wheelOldAngle;
         private bool wheelDragging;
         private float steeringWheelAngleMax = 480;
-        private float wheelRetrunSpeed = 300;
+        private float wheelReturnSpeed = 300;
 
         private void Start()
         {
@@ -41,18 +41,18 @@ namespace TELSANIA
             {
                 if (!Mathf.Approximately(0, wheelAngle))
                 {
-                    float rotX = wheelRetrunSpeed * Time.deltaTime;
-                    if (Mathf.Abs(rotX) > Mathf.Abs(wheelAngle))
+                    float deltaAngle = wheelReturnSpeed * Time.deltaTime;
+                    if (Mathf.Abs(deltaAngle) > Mathf.Abs(wheelAngle))
                     {
                         wheelAngle = 0;
                     }
                     else if (wheelAngle > 0)
                     {
-                        wheelAngle -= rotX;
+                        wheelAngle -= deltaAngle;
                     }
                     else
                     {
-                        wheelAngle += rotX;
+                        wheelAngle += deltaAngle;
                     }
                 }
                 else
