@@ -44,7 +44,7 @@ namespace TELSANIA
         {
             if (VB_Controller.isMobile())
             {
-                VB_Controller.OnAdsBigMobileChange += new VB_Controller.OnAdsBigMobileChangeEvent(UpdateAdsMobile);
+                VB_Controller.OnAdsBigMobileChange += UpdateAdsMobile;
                 UpdateAdsMobile();
             }
         }
@@ -53,7 +53,7 @@ namespace TELSANIA
         {
             if (VB_Controller.isMobile())
             {
-                VB_Controller.OnAdsBigMobileChange -= new VB_Controller.OnAdsBigMobileChangeEvent(UpdateAdsMobile);
+                VB_Controller.OnAdsBigMobileChange -= UpdateAdsMobile;
             }
         }
 
@@ -64,15 +64,15 @@ namespace TELSANIA
 
             if (VB_Controller.adsImageBigMobile != null && VB_Controller.adsImageBigMobile.sprites != null && VB_Controller.adsImageBigMobile.sprites.Length > 0)
             {
-                if (VB_Controller.adsImageBigMobile.delay > 0 && !isOpen && panel.gameObject.activeSelf)
+                if (VB_Controller.adsImageBigMobile.delay > 0 && !isOpen && panel.activeSelf)
                 {
                     return;
                 }
                 if (VB_Controller.adsImageBigMobile.sprites[VB_Controller.adsImageBigMobile.current] && image.name != "" + VB_Controller.adsImageBigMobile.current)
                 {
-                    image.GetComponent<Image>().overrideSprite = VB_Controller.adsImageBigMobile.sprites[VB_Controller.adsImageBigMobile.current];
+                    image.overrideSprite = VB_Controller.adsImageBigMobile.sprites[VB_Controller.adsImageBigMobile.current];
                     image.name = "" + VB_Controller.adsImageBigMobile.current;
-                    panel.gameObject.SetActive(true);
+                    panel.SetActive(true);
                 }
             }
         }
@@ -144,7 +144,7 @@ namespace TELSANIA
             int i;
             if (int.TryParse(button.name, out i))
             {
-                VB_Controller.instance.OpenLink(VB_Controller.adsImageBigMobile.links[i].ToString());
+                VB_Controller.instance.OpenLink(VB_Controller.adsImageBigMobile.links[i]);
             }
         }
     }

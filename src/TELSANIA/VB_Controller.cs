@@ -194,7 +194,7 @@ namespace TELSANIA
 
                         for (int i = 0; i < mediaButtons.links.Length; i++)
                         {
-                            mediaButtons.links[i] = ctx[i]["url"].Value.ToString().ToLower();
+                            mediaButtons.links[i] = ctx[i]["url"].Value.ToLower();
                             mediaButtons.sprites[i] = null;
 
                             if (ctx[i]["force"].AsInt == 0)

@@ -67,8 +67,8 @@ namespace TELSANIA
                         Vector3 localPosition = button.localPosition;
                         localPosition.y -= 50 * j;
                         newButton.GetComponent<Image>().overrideSprite = VB_Controller.mediaButtons.sprites[i];
-                        newButton.transform.localPosition = localPosition;
-                        newButton.transform.localScale = Vector3.one;
+                        newButton.localPosition = localPosition;
+                        newButton.localScale = Vector3.one;
                         newButton.name = string.Empty + i;
                         newButton.gameObject.SetActive(true);
                     }
@@ -84,7 +84,7 @@ namespace TELSANIA
 
             if (int.TryParse(button.name, out id))
             {
-                VB_Controller.instance.OpenLink(VB_Controller.mediaButtons.links[id].ToString());
+                VB_Controller.instance.OpenLink(VB_Controller.mediaButtons.links[id]);
             }
         }
     }
